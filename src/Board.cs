@@ -44,7 +44,7 @@ namespace Swapswatch.Main
             // Starts at -45 degrees; Update adds 0.05 rad per second.
             rotation = (float)(-Math.PI / 4);
 
-            Layer = (int)Layers.Board;
+            Layer = PlayState.Layers.Background;
         }
 
         public override void Draw(RenderTarget renderTarget)

@@ -1,6 +1,7 @@
 using SFML.Graphics;
 using SFML.Window;
 using Swapswatch.Main.Entities;
+using Swapswatch.Main.Helper;
 using Swapswatch.Main.States.Play.Entities.Representations;
 
 namespace Swapswatch.Main.States.Play.Entities
