@@ -607,16 +607,11 @@ namespace SFML.Graphics
         }
 
         /// <summary>
-        /// The texture drawn to, brought up to date first; it belongs to this RenderTexture and
-        /// goes with Dispose.
+        /// The texture drawn to; it belongs to this RenderTexture and goes with Dispose.
         /// </summary>
         public Texture Texture
         {
-            get
-            {
-                sfRenderTexture_display(handle);
-                return new Texture(sfRenderTexture_getTexture(handle));
-            }
+            get { return new Texture(sfRenderTexture_getTexture(handle)); }
         }
 
         public void Dispose()
@@ -628,8 +623,6 @@ namespace SFML.Graphics
         private static extern IntPtr sfRenderTexture_create(uint width, uint height, bool depthBuffer);
         [DllImport(Native.Lib)]
         private static extern void sfRenderTexture_clear(IntPtr renderTexture, Color color);
-        [DllImport(Native.Lib)]
-        private static extern void sfRenderTexture_display(IntPtr renderTexture);
         [DllImport(Native.Lib)]
         private static extern IntPtr sfRenderTexture_getTexture(IntPtr renderTexture);
         [DllImport(Native.Lib)]
