@@ -22,7 +22,7 @@ namespace Swapswatch.Main.Tests
         }
 
         [Fact]
-        public void MovementStopsAtTheBorderAndSlidesAlongWalls()
+        public void MovementStopsAtTheBorderAndOtherPlayersAndSlidesAlongWalls()
         {
             using (var round = new Round())
             {
@@ -38,6 +38,12 @@ namespace Swapswatch.Main.Tests
                 round.Hold("d s", 0.3f);
                 Assert.InRange(player.Position.X, 215f, 221f);
                 Assert.True(player.Position.Y > 260, "y = " + player.Position.Y);
+                round.Frames(1f);
+
+                player.Set(100, 500);
+                round.Player(1).Set(200, 500);
+                round.Hold("d", 0.5f);
+                Assert.InRange(player.Position.X, 100f, 140f);
             }
         }
 
