@@ -2,7 +2,6 @@
 // playing are handed to Debian's CSFML 2.5 (libcsfml-audio, which plays through OpenAL) through
 // DllImport.
 using System;
-using System.IO;
 using System.Runtime.InteropServices;
 
 namespace SFML.Audio
@@ -13,9 +12,7 @@ namespace SFML.Audio
 
         public SoundBuffer(string filename)
         {
-            Handle = sfSoundBuffer_createFromFile(filename);
-            if (Handle == IntPtr.Zero)
-                throw new IOException("Failed to load sound buffer from file " + filename);
+            Handle = SFML.Graphics.Native.Loaded(sfSoundBuffer_createFromFile(filename), "sound buffer", filename);
         }
 
         [DllImport("csfml-audio")]
