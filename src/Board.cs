@@ -77,12 +77,9 @@ namespace Swapswatch.Main
 
         private bool IsColliding(uint x, uint y)
         {
-            
-            Color c = obstaclesImage.GetPixel(x, y);
-          
-            // The pixel is read before the bounds are checked, so the range test cannot keep
-            // GetPixel from being called with coordinates off the image.
-            return x >= 0 && x < obstaclesImage.Size.X && y >= 0 && y < obstaclesImage.Size.Y && c.A > 0;
+            // The bounds are checked first, so GetPixel is never called with coordinates off the
+            // image.
+            return x >= 0 && x < obstaclesImage.Size.X && y >= 0 && y < obstaclesImage.Size.Y && obstaclesImage.GetPixel(x, y).A > 0;
         }
 
 

@@ -61,6 +61,8 @@ namespace Swapswatch.Main.Tests
                 Assert.Equal(0, player.CuttlefishOnHead.CuttlefishColorIndex);
                 Assert.DoesNotContain(red, round.All<Cuttlefish>());
                 Assert.Same(round.Game.LoadTexture("cuddleturret_Red.png"), player.ImageRepresentation.Texture);
+                Assert.True(player.CheckColor(Constants.COLORS[0]));
+                Assert.False(player.CheckColor(new SFML.Graphics.Color(236, 0, 0)));
 
                 round.PickUp(player, 1);
 

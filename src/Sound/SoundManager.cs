@@ -133,7 +133,7 @@ namespace Swapswatch.Main.Sound
             {
                 // The text before the first colon names the event and the text after it names the
                 // file, as in the summary's example.
-                string[] splits = mapping.Split(':');
+                string[] splits = mapping.Split(':', 2);
                 // Names that match no SoundEvent are skipped. If an event appears twice, the later
                 // line wins.
                 if (Enum.TryParse(splits[0].Trim(), out soundEvent))  //only sound that actually exists

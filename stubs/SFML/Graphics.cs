@@ -606,6 +606,11 @@ namespace SFML.Graphics
             sfRenderTexture_clear(handle, color);
         }
 
+        public void Display()
+        {
+            sfRenderTexture_display(handle);
+        }
+
         /// <summary>
         /// The texture drawn to; it belongs to this RenderTexture and goes with Dispose.
         /// </summary>
@@ -623,6 +628,8 @@ namespace SFML.Graphics
         private static extern IntPtr sfRenderTexture_create(uint width, uint height, bool depthBuffer);
         [DllImport(Native.Lib)]
         private static extern void sfRenderTexture_clear(IntPtr renderTexture, Color color);
+        [DllImport(Native.Lib)]
+        private static extern void sfRenderTexture_display(IntPtr renderTexture);
         [DllImport(Native.Lib)]
         private static extern IntPtr sfRenderTexture_getTexture(IntPtr renderTexture);
         [DllImport(Native.Lib)]

@@ -110,6 +110,7 @@ namespace Swapswatch.Main.States.Play
         {
             RenderTexture borderTexture = new RenderTexture(64, 64); // create a 64x64 texture
             borderTexture.Clear(Color.White); // draw it white
+            borderTexture.Display();
             Texture tex = new Texture(borderTexture.Texture); // create a texture from texture
             // Disposing is fine because the Texture constructor copied the rendered pixels; the
             // sprites below only use tex.

@@ -149,7 +149,7 @@ namespace Swapswatch.Main.States.Play.Entities
                 Shoot(targetDirectionGamepad);
             }
 
-            Vector2f direction = directionGamepad;
+            Vector2f direction = new Vector2f();
             // Gamepad direction is normalised, so any tilt past the dead zone gives full
             // acceleration.
             if (gamepadConnected)
@@ -411,8 +411,8 @@ namespace Swapswatch.Main.States.Play.Entities
             if (CuttlefishOnHead == null)
                 return false;
 
-            // Matches when any one channel is equal, not the whole colour.
-            return (CuttlefishOnHead.CuttlefishColor.R == color.R || CuttlefishOnHead.CuttlefishColor.G == color.G || CuttlefishOnHead.CuttlefishColor.B == color.B);
+            // Matches only when all three channels are equal; alpha is ignored.
+            return (CuttlefishOnHead.CuttlefishColor.R == color.R && CuttlefishOnHead.CuttlefishColor.G == color.G && CuttlefishOnHead.CuttlefishColor.B == color.B);
         }
 
         public void AddColor(int index, float amount)
