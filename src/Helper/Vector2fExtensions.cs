@@ -8,7 +8,7 @@ namespace Swapswatch.Main.Helper
         /// <summary>
         /// Returns the squared distance (no square root), which is cheaper for comparing distances.
         /// </summary>
-        public static float DistanceSqrt(this Vector2f a, Vector2f b)
+        public static float DistanceSquared(this Vector2f a, Vector2f b)
         {
             float dX = a.X - b.X;
             float dY = a.Y - b.Y;
@@ -17,10 +17,10 @@ namespace Swapswatch.Main.Helper
 
         public static float Distance(this Vector2f a, Vector2f b)
         {
-            return (float)Math.Sqrt(a.DistanceSqrt(b));        
+            return (float)Math.Sqrt(a.DistanceSquared(b));        
         }
 
-        public static float DistanceSqrt(this Vector2f a, float x, float y)
+        public static float DistanceSquared(this Vector2f a, float x, float y)
         {
             float dX = a.X - x;
             float dY = a.Y - y;
@@ -29,17 +29,17 @@ namespace Swapswatch.Main.Helper
 
         public static float Distance(this Vector2f a, float x, float y)
         {
-            return (float)Math.Sqrt(a.DistanceSqrt(x, y));
+            return (float)Math.Sqrt(a.DistanceSquared(x, y));
         }
         
-        public static float LengthSqrt(this Vector2f vector)
+        public static float LengthSquared(this Vector2f vector)
         {
             return vector.X * vector.X + vector.Y * vector.Y;
         }
 
         public static float Length(this Vector2f vector)
         {
-            return (float)Math.Sqrt(vector.LengthSqrt());
+            return (float)Math.Sqrt(vector.LengthSquared());
         }
 
         public static Vector2f GetNormalized(this Vector2f vector)

@@ -44,7 +44,7 @@ namespace Swapswatch.Main.States.Play.Entities
                 if (!player.ChaseMe)
                     continue;
 
-                var distance = Vector2fExtensions.DistanceSqrt(Position, player.Position);
+                var distance = Position.DistanceSquared(player.Position);
                 if (distance > Constants.MONSTER_ATTACK_RADIUS * Constants.MONSTER_ATTACK_RADIUS)
                     continue;
                 if (distance < closestDistance)

@@ -144,7 +144,7 @@ namespace Swapswatch.Main.States.Play.Entities
             // With a keyboard, targetDirectionGamepad is the last move direction (unit length), so
             // it fires continuously whenever the player carries a cuttlefish and the cooldown
             // allows.
-            if ((double)targetDirectionGamepad.LengthSqrt() > (SHOOT_MIN_LENGTH * SHOOT_MIN_LENGTH))
+            if ((double)targetDirectionGamepad.LengthSquared() > (SHOOT_MIN_LENGTH * SHOOT_MIN_LENGTH))
             {
                 Shoot(targetDirectionGamepad);
             }
@@ -177,7 +177,7 @@ namespace Swapswatch.Main.States.Play.Entities
                 // Normalising keeps diagonal key presses from moving faster than straight ones.
                 direction = direction.GetNormalized();
 
-                if (direction.LengthSqrt() > 0)
+                if (direction.LengthSquared() > 0)
                 {
                     targetDirectionGamepad = direction;
                     lookDirection = targetDirectionGamepad.GetNormalized();
@@ -207,13 +207,13 @@ namespace Swapswatch.Main.States.Play.Entities
 
             velocity += direction * Constants.PLAYER_ACCELERATION * elapsedTime;
 
-            if (velocity.LengthSqrt() > 0)
+            if (velocity.LengthSquared() > 0)
             {
                 HasMoved += elapsedTime;
             }
 
             // Velocity is capped at unit length so PLAYER_SPEED is the top speed.
-            if (velocity.LengthSqrt() > 1)
+            if (velocity.LengthSquared() > 1)
             {
                 velocity = velocity.GetNormalized();
             }
@@ -383,13 +383,13 @@ namespace Swapswatch.Main.States.Play.Entities
                 targetDirectionGamepad.X = state.ThumbSticks.Right.X;
                 targetDirectionGamepad.Y = -state.ThumbSticks.Right.Y;
 
-                if (directionGamepad.LengthSqrt() < DEAD_ZONE * DEAD_ZONE)
+                if (directionGamepad.LengthSquared() < DEAD_ZONE * DEAD_ZONE)
                 {
                     directionGamepad.X = 0;
                     directionGamepad.Y = 0;
                 }
 
-                if ((double)targetDirectionGamepad.LengthSqrt() > (SHOOT_MIN_LENGTH * SHOOT_MIN_LENGTH))
+                if ((double)targetDirectionGamepad.LengthSquared() > (SHOOT_MIN_LENGTH * SHOOT_MIN_LENGTH))
                 {
                     lookDirection = targetDirectionGamepad.GetNormalized();
                     Rotation = lookDirection.AngleSprite();
