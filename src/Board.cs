@@ -33,10 +33,8 @@ namespace Swapswatch.Main
             colorMapImage = t.CopyToImage();
             sprite = new Sprite(t);
             Texture t2 = game.LoadTexture("final_bg_withblur.png");
-            Image imagewithblur = t.CopyToImage();
             spriteWithBlur = new Sprite(t2);
             Texture t3 = game.LoadTexture("background_filter.png");
-            Image backgroundFilterImage = t3.CopyToImage();
             backgroundSprite = new Sprite(t3);
             Texture t4 = game.LoadTexture("map.png");
             obstaclesImage = t4.CopyToImage();

@@ -330,12 +330,12 @@ namespace Swapswatch.Main
 
         public float WindowWidth
         {
-            get { return (float)this.Window.Size.X; }
+            get { return this.Window.Size.X; }
         }
 
         public float WindowHeight
         {
-            get { return (float)this.Window.Size.Y; }
+            get { return this.Window.Size.Y; }
         }
 
         #endregion

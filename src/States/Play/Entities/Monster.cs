@@ -56,10 +56,9 @@ namespace Swapswatch.Main.States.Play.Entities
             }
 
             float moveForce = speed * elapsedTime;
-            Vector2f moveDirection = new Vector2f();
 
             var moveTargetDirection = closestTarget - Position;
-            moveDirection = moveTargetDirection.GetNormalized();
+            Vector2f moveDirection = moveTargetDirection.GetNormalized();
 
             // Clamping the step to the remaining distance stops the monster overshooting and
             // jittering around its target.

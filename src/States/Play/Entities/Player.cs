@@ -144,7 +144,7 @@ namespace Swapswatch.Main.States.Play.Entities
             // With a keyboard, targetDirectionGamepad is the last move direction (unit length), so
             // it fires continuously whenever the player carries a cuttlefish and the cooldown
             // allows.
-            if ((double)targetDirectionGamepad.LengthSquared() > (SHOOT_MIN_LENGTH * SHOOT_MIN_LENGTH))
+            if (targetDirectionGamepad.LengthSquared() > (SHOOT_MIN_LENGTH * SHOOT_MIN_LENGTH))
             {
                 Shoot(targetDirectionGamepad);
             }
@@ -352,7 +352,7 @@ namespace Swapswatch.Main.States.Play.Entities
 
             renderTarget.Draw(guiBox);
 
-            for (int i = 0, j = Constants.COLORS.Length; i < j; i++)
+            for (int i = 0; i < Constants.COLORS.Length; i++)
             {
                 guiBoxColors[i].Position = new Vector2f(guiBox.Position.X + BAR_OFFSET, guiBox.Position.Y + BAR_OFFSET + (BAR_HEIGHT + BAR_OFFSET) * i);
                 guiBoxColorsBlack[i].Position = guiBoxColors[i].Position;
@@ -389,7 +389,7 @@ namespace Swapswatch.Main.States.Play.Entities
                     directionGamepad.Y = 0;
                 }
 
-                if ((double)targetDirectionGamepad.LengthSquared() > (SHOOT_MIN_LENGTH * SHOOT_MIN_LENGTH))
+                if (targetDirectionGamepad.LengthSquared() > (SHOOT_MIN_LENGTH * SHOOT_MIN_LENGTH))
                 {
                     lookDirection = targetDirectionGamepad.GetNormalized();
                     Rotation = lookDirection.AngleSprite();
