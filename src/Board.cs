@@ -4,6 +4,7 @@ using SFML.Window;
 using SFML.Graphics;
 using Swapswatch.Main.States.Play;
 using Swapswatch.Main.Sound;
+using Swapswatch.Main.Helper;
 
 namespace Swapswatch.Main
 {
@@ -69,7 +70,7 @@ namespace Swapswatch.Main
 
             spriteWithBlur.Origin = origin;
             // SFML sprite rotation is in degrees while this field is in radians.
-            spriteWithBlur.Rotation = (float)(rotation * 180 / Math.PI);
+            spriteWithBlur.Rotation = rotation * MathHelper.RAD_TO_DEG;
             spriteWithBlur.Position = origin + translation;
         }
 

@@ -129,7 +129,7 @@ namespace Swapswatch.Main
                 Window = new RenderWindow(new VideoMode(desktopWidth, desktopHeight), Constants.WINDOW_NAME, style, contextSettings);
 
                 // upscale screen
-                float actionAspectRatio = 1024f / 768f;
+                float actionAspectRatio = (float)Constants.TARGET_WIDTH / Constants.TARGET_HEIGHT;
                 float desktopAspectRatio = (float)desktopWidth / desktopHeight;
 
                 // only valid if fullscreen has a higher resolution

@@ -127,7 +127,7 @@ namespace Swapswatch.Main.States.Play
             goodSplashSprite.Scale = badSplashSprite.Scale;
             // The right block starts at 1024, the board width, so both sides outside the 1024 x
             // 768 play area are covered.
-            goodSplashSprite.Position = new Vector2f(1024, 0);
+            goodSplashSprite.Position = new Vector2f(Constants.TARGET_WIDTH, 0);
             EntityList.Add(new DrawableEntity(goodSplashSprite, Layers.Borders));
         }
 
@@ -164,7 +164,7 @@ namespace Swapswatch.Main.States.Play
             Monster monster = AddMonster();
             // Mirrors the first monster horizontally across the 1024-wide board, e.g. x = 200
             // gives x = 824; this position is not checked for collisions.
-            AddMonster(new Vector2f(1024 - monster.Position.X, monster.Position.Y));
+            AddMonster(new Vector2f(Constants.TARGET_WIDTH - monster.Position.X, monster.Position.Y));
         }
 
         public Monster AddMonster(Vector2f? position = null)
@@ -192,8 +192,8 @@ namespace Swapswatch.Main.States.Play
             float xPos, yPos;
             do
             {
-                xPos = Game.Random(-entity.CollisionRect.Left, 1024 - (entity.CollisionRect.Left + entity.CollisionRect.Width));
-                yPos = Game.Random(-entity.CollisionRect.Top, 768 - (entity.CollisionRect.Top + entity.CollisionRect.Height));
+                xPos = Game.Random(-entity.CollisionRect.Left, Constants.TARGET_WIDTH - (entity.CollisionRect.Left + entity.CollisionRect.Width));
+                yPos = Game.Random(-entity.CollisionRect.Top, Constants.TARGET_HEIGHT - (entity.CollisionRect.Top + entity.CollisionRect.Height));
             } while (entity.CheckCollision(xPos, yPos));
             return new Vector2f(xPos, yPos);
         }
@@ -250,23 +250,23 @@ namespace Swapswatch.Main.States.Play
             whoWonText.Color = Color.Black;
             var bounds = whoWonText.GetLocalBounds();
             // Centres the text: x = 512 minus half its width, y = 384 minus half its height.
-            whoWonText.Position = new Vector2f(1024 / 2 - (bounds.Width / 2f),
-                768 / 2 - (bounds.Height / 2f));
+            whoWonText.Position = new Vector2f(Constants.TARGET_WIDTH / 2 - (bounds.Width / 2f),
+                Constants.TARGET_HEIGHT / 2 - (bounds.Height / 2f));
 
             Text reasonText = new Text(reason, Font, 24);
             reasonText.Color = Color.Black;
             var reasonBounds = reasonText.GetLocalBounds();
             // Reason sits 20 pixels below the winner text, centred horizontally.
-            reasonText.Position = new Vector2f(1024 / 2 - (reasonBounds.Width/2), whoWonText.Position.Y + bounds.Height + 20);
+            reasonText.Position = new Vector2f(Constants.TARGET_WIDTH / 2 - (reasonBounds.Width/2), whoWonText.Position.Y + bounds.Height + 20);
 
             Text pressStartText = new Text("Press <Start> on any gamepad or <Space> on a keyboard to restart.", Font, 18);
             pressStartText.Color = Color.Black;
             bounds = pressStartText.GetLocalBounds();
             // Restart hint is bottom-aligned with a 4-pixel margin.
-            pressStartText.Position = new Vector2f(1024 / 2 - (bounds.Width / 2f),
-                 768 - bounds.Height - 4);
+            pressStartText.Position = new Vector2f(Constants.TARGET_WIDTH / 2 - (bounds.Width / 2f),
+                 Constants.TARGET_HEIGHT - bounds.Height - 4);
 
-            RectangleShape gameOverRectangle = new RectangleShape(new Vector2f(1024, 768));
+            RectangleShape gameOverRectangle = new RectangleShape(new Vector2f(Constants.TARGET_WIDTH, Constants.TARGET_HEIGHT));
             gameOverRectangle.FillColor = new Color(255, 255, 255, 130); // white transparent
             // Overlay layer 9 lies above the entities on layer 3 and below the text on layer 11,
             // so it dims the board but not the messages.

@@ -25,7 +25,7 @@ namespace Swapswatch.Main.States.Play.Entities
             spinner = new ImageRepresentation(GetCorrectSpinnerTexture(playState.game, colorIndex), new FloatRect());
             spinner.Rotation = 0;
 
-            Layer = 3;
+            Layer = PlayState.Layers.Everything;
         }
 
         public Color CuttlefishColor { get; set; }

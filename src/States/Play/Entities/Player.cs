@@ -116,7 +116,7 @@ namespace Swapswatch.Main.States.Play.Entities
 
             lifeText = new Text("", playState.Font);
 
-            Layer = 3;
+            Layer = PlayState.Layers.Everything;
         }
 
         public override void Added()

@@ -25,7 +25,7 @@ namespace Swapswatch.Main.States.Play.Entities
 
             Solid = false;
 
-            Layer = 3;
+            Layer = PlayState.Layers.Everything;
         }
 
         public override void Update(float elapsedTime)
