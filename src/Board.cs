@@ -30,16 +30,16 @@ namespace Swapswatch.Main
         public Board(Game game, PlayState playState)
             : base(game, new Vector2f(0,0), 0.0f)
         {
-            Texture t = game.LoadTexture("final_bg.png");
-            colorMapImage = t.CopyToImage();
-            sprite = new Sprite(t);
-            Texture t2 = game.LoadTexture("final_bg_withblur.png");
-            spriteWithBlur = new Sprite(t2);
-            Texture t3 = game.LoadTexture("background_filter.png");
-            backgroundSprite = new Sprite(t3);
-            Texture t4 = game.LoadTexture("map.png");
-            obstaclesImage = t4.CopyToImage();
-            obstacleSprite = new Sprite(t4);
+            Texture colorMapTexture = game.LoadTexture("final_bg.png");
+            colorMapImage = colorMapTexture.CopyToImage();
+            sprite = new Sprite(colorMapTexture);
+            Texture textureWithBlur = game.LoadTexture("final_bg_withblur.png");
+            spriteWithBlur = new Sprite(textureWithBlur);
+            Texture backgroundFilterTexture = game.LoadTexture("background_filter.png");
+            backgroundSprite = new Sprite(backgroundFilterTexture);
+            Texture obstaclesTexture = game.LoadTexture("map.png");
+            obstaclesImage = obstaclesTexture.CopyToImage();
+            obstacleSprite = new Sprite(obstaclesTexture);
             // Starts at -45 degrees; Update adds 0.05 rad per second.
             rotation = (float)(-Math.PI / 4);
 

@@ -129,7 +129,7 @@ namespace Swapswatch.Main
                 Window = new RenderWindow(new VideoMode(desktopWidth, desktopHeight), Constants.WINDOW_NAME, style, contextSettings);
 
                 // upscale screen
-                float actionAspectRatio = (float)Constants.TARGET_WIDTH / Constants.TARGET_HEIGHT;
+                float targetAspectRatio = (float)Constants.TARGET_WIDTH / Constants.TARGET_HEIGHT;
                 float desktopAspectRatio = (float)desktopWidth / desktopHeight;
 
                 // only valid if fullscreen has a higher resolution
@@ -141,7 +141,7 @@ namespace Swapswatch.Main
                     float sizeY = Constants.TARGET_HEIGHT;
                     // The view is widened or heightened to the desktop ratio so the game area is
                     // never stretched, e.g. a 1920x1080 desktop gives a 1365.3x768 view.
-                    if (desktopAspectRatio > actionAspectRatio)
+                    if (desktopAspectRatio > targetAspectRatio)
                     {
                         sizeX = sizeY * desktopAspectRatio;
                     }

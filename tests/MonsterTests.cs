@@ -21,7 +21,7 @@ namespace Swapswatch.Main.Tests
             {
                 round.Park();
                 var player = round.Player(0);
-                player.HasMoved = 5;
+                player.MovingTime = 5;
                 var monster = PlaceMonster(round, 0, 200, 384);
 
                 round.Frames(0.5f);
@@ -49,7 +49,7 @@ namespace Swapswatch.Main.Tests
                 Assert.Equal(200f, near.Position.X);
                 Assert.True(displaced.Position.Y < 200);
 
-                player.HasMoved = 5;
+                player.MovingTime = 5;
                 round.PickUp(player, 0);
                 round.Frames(0.5f);
                 Assert.Equal(200f, near.Position.X);

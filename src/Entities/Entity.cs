@@ -131,11 +131,11 @@ namespace Swapswatch.Main.Entities
 
         public bool CheckCollisionWithBorder(float x, float y)
         {
-            FloatRect playerRect = this.CollisionRect;
+            FloatRect myCollisionRect = this.CollisionRect;
             // CollisionRect is relative to the entity's position, so its offsets are added to x
             // and y before comparing against the 1024x768 target area.
-            return x + playerRect.Left < 0 || x + playerRect.Left + playerRect.Width > Constants.TARGET_WIDTH ||
-                   y + playerRect.Top < 0 || y + playerRect.Top + playerRect.Height > Constants.TARGET_HEIGHT;
+            return x + myCollisionRect.Left < 0 || x + myCollisionRect.Left + myCollisionRect.Width > Constants.TARGET_WIDTH ||
+                   y + myCollisionRect.Top < 0 || y + myCollisionRect.Top + myCollisionRect.Height > Constants.TARGET_HEIGHT;
         }
 
         public virtual bool CheckCollisionWithOtherEntities(float x, float y)

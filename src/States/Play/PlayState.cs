@@ -19,7 +19,7 @@ namespace Swapswatch.Main.States.Play
     {
         public Board board;
         public EntityList<Entity> EntityList { get; set; }
-        protected EntityList<Cuttlefish> OctopusList { get; set; }
+        protected EntityList<Cuttlefish> CuttlefishList { get; set; }
         public List<Player> Players { get; protected set; }
         public Game game;
         public Player wonPlayer; // if not null the game is won by this Player
@@ -32,7 +32,7 @@ namespace Swapswatch.Main.States.Play
             this.game = game;
             Font = Game.LoadFont("chibi_sans_serif_next.ttf");
             EntityList = new EntityList<Entity>();
-            OctopusList = new EntityList<Cuttlefish>();
+            CuttlefishList = new EntityList<Cuttlefish>();
             Players = new List<Player>();
             wonPlayer = null;
             noWinner = false;
@@ -90,7 +90,7 @@ namespace Swapswatch.Main.States.Play
             {
                 for (int j = 0; j < Constants.CUTTLEFISH_PER_COLOR; j++)
                 {
-                    AddOctopus(i);
+                    AddCuttlefish(i);
                 }
             }
             // Monsters come in mirrored pairs, so an odd MONSTER_COUNT yields one fewer monster.
@@ -116,19 +116,19 @@ namespace Swapswatch.Main.States.Play
             // sprites below only use tex.
             borderTexture.Dispose(); // save memory
             
-            Sprite badSplashSprite = new Sprite(tex);
-            badSplashSprite.Scale = new Vector2f(100, 100);
+            Sprite leftBorderSprite = new Sprite(tex);
+            leftBorderSprite.Scale = new Vector2f(100, 100);
             // Places the 6400-pixel-wide block (64 x 100) so its right edge sits at x = 0,
             // covering everything left of the board.
-            badSplashSprite.Position = new Vector2f(-badSplashSprite.Texture.Size.X * badSplashSprite.Scale.X, 0);
-            EntityList.Add(new DrawableEntity(badSplashSprite, Layers.Borders));
+            leftBorderSprite.Position = new Vector2f(-leftBorderSprite.Texture.Size.X * leftBorderSprite.Scale.X, 0);
+            EntityList.Add(new DrawableEntity(leftBorderSprite, Layers.Borders));
 
-            Sprite goodSplashSprite = new Sprite(tex);
-            goodSplashSprite.Scale = badSplashSprite.Scale;
+            Sprite rightBorderSprite = new Sprite(tex);
+            rightBorderSprite.Scale = leftBorderSprite.Scale;
             // The right block starts at 1024, the board width, so both sides outside the 1024 x
             // 768 play area are covered.
-            goodSplashSprite.Position = new Vector2f(Constants.TARGET_WIDTH, 0);
-            EntityList.Add(new DrawableEntity(goodSplashSprite, Layers.Borders));
+            rightBorderSprite.Position = new Vector2f(Constants.TARGET_WIDTH, 0);
+            EntityList.Add(new DrawableEntity(rightBorderSprite, Layers.Borders));
         }
 
         public override void TearDown()
@@ -149,14 +149,14 @@ namespace Swapswatch.Main.States.Play
                 CheckGameOverButton(PlayerIndex.Two);
             }
         }
-        public void AddOctopus(int colorIndex) 
+        public void AddCuttlefish(int colorIndex) 
                     {
-            Cuttlefish o = new Cuttlefish(this, new Vector2f(), colorIndex);
-            o.Solid = true;
-            Vector2f targetPosition = FindFreePosition(o);
-            o.Set(targetPosition.X, targetPosition.Y);
-            AddEntity(o);
-            OctopusList.Add(o);
+            Cuttlefish cuttlefish = new Cuttlefish(this, new Vector2f(), colorIndex);
+            cuttlefish.Solid = true;
+            Vector2f targetPosition = FindFreePosition(cuttlefish);
+            cuttlefish.Set(targetPosition.X, targetPosition.Y);
+            AddEntity(cuttlefish);
+            CuttlefishList.Add(cuttlefish);
         }
 
         public void AddMonsters()

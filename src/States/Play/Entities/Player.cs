@@ -52,7 +52,7 @@ namespace Swapswatch.Main.States.Play.Entities
         public RectangleShape[] guiBoxColors;
         public RectangleShape[] guiBoxColorsBlack;
 
-        public float HasMoved = 0;
+        public float MovingTime = 0;
         public int ParkingTickets = 0;
         public float InvincibleTime = 0;
         public Text lifeText;
@@ -209,7 +209,7 @@ namespace Swapswatch.Main.States.Play.Entities
 
             if (velocity.LengthSquared() > 0)
             {
-                HasMoved += elapsedTime;
+                MovingTime += elapsedTime;
             }
 
             // Velocity is capped at unit length so PLAYER_SPEED is the top speed.
@@ -252,17 +252,17 @@ namespace Swapswatch.Main.States.Play.Entities
             // Dont chase the player if he's on the same field as the monster.
             // The monster should only chase him, if he collects new colors by accident ;)
             ChaseMe = false;
-            int playerColor = ColorIndex;
-            int monsterColor = -1;
+            int fieldColor = ColorIndex;
+            int carriedColor = -1;
             if (CuttlefishOnHead != null)
-                monsterColor = CuttlefishOnHead.CuttlefishColorIndex;
+                carriedColor = CuttlefishOnHead.CuttlefishColorIndex;
 
             // ColorIndex is -1 off any coloured field; then no colour is added and the monster
             // does not chase.
-            if (playerColor != -1)
+            if (fieldColor != -1)
             {
-                if (monsterColor == playerColor)
-                    AddColor(playerColor, elapsedTime * Constants.PLAYER_COLLECTION_SPEED);
+                if (carriedColor == fieldColor)
+                    AddColor(fieldColor, elapsedTime * Constants.PLAYER_COLLECTION_SPEED);
                 else
                     ChaseMe = true;
             }
@@ -270,7 +270,7 @@ namespace Swapswatch.Main.States.Play.Entities
             InvincibleTime -= elapsedTime;
             // The player is left alone during the first 5 seconds of movement and while invincible
             // after a hit.
-            if (HasMoved < 5.0f || InvincibleTime > 0.0f)
+            if (MovingTime < 5.0f || InvincibleTime > 0.0f)
                 ChaseMe = false;
         }
 
@@ -297,7 +297,7 @@ namespace Swapswatch.Main.States.Play.Entities
         {
             if (CuttlefishOnHead == null)
                 return;
-            playState.AddOctopus(CuttlefishOnHead.CuttlefishColorIndex);
+            playState.AddCuttlefish(CuttlefishOnHead.CuttlefishColorIndex);
             CuttlefishOnHead = null;
             ImageRepresentation.Texture = GetCorrectTexture(playState.Game, -1);
         }
