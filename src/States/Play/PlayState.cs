@@ -21,7 +21,6 @@ namespace Swapswatch.Main.States.Play
         public EntityList<Entity> EntityList { get; set; }
         protected EntityList<Cuttlefish> CuttlefishList { get; set; }
         public List<Player> Players { get; protected set; }
-        public Game game;
         public Player wonPlayer; // if not null the game is won by this Player
         private bool noWinner = false; // true if the game is drawn
         public bool GameOver { get { return wonPlayer != null || noWinner; } } // checks if the game is won by either player
@@ -29,7 +28,6 @@ namespace Swapswatch.Main.States.Play
 
         public PlayState(Game game) : base(game)
         {
-            this.game = game;
             Font = Game.LoadFont("chibi_sans_serif_next.ttf");
             EntityList = new EntityList<Entity>();
             CuttlefishList = new EntityList<Cuttlefish>();
@@ -61,7 +59,7 @@ namespace Swapswatch.Main.States.Play
         public override void SetUp()
         {
             float playerYPos = 384;
-            board = new Board(game, this);
+            board = new Board(Game, this);
             // Added directly rather than through AddEntity, so Added() is not called for the
             // board.
             EntityList.Add(board);

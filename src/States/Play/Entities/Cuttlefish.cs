@@ -17,12 +17,12 @@ namespace Swapswatch.Main.States.Play.Entities
         private ImageRepresentation spinner;
 
         public Cuttlefish(PlayState playState, Vector2f position, int colorIndex)
-            : base(playState, position, 0, ImageRepresentation.FromRadius(GetCorrectHeadTexture(playState.game, colorIndex), Constants.CUTTLEFISH_RADIUS))
+            : base(playState, position, 0, ImageRepresentation.FromRadius(GetCorrectHeadTexture(playState.Game, colorIndex), Constants.CUTTLEFISH_RADIUS))
         {
             CuttlefishColor = Constants.COLORS[colorIndex];
             CuttlefishColorIndex = colorIndex;
 
-            spinner = new ImageRepresentation(GetCorrectSpinnerTexture(playState.game, colorIndex), new FloatRect());
+            spinner = new ImageRepresentation(GetCorrectSpinnerTexture(playState.Game, colorIndex), new FloatRect());
             spinner.Rotation = 0;
 
             Layer = PlayState.Layers.Everything;

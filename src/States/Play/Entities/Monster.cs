@@ -18,7 +18,7 @@ namespace Swapswatch.Main.States.Play.Entities
         public Vector2f StartPosition;
 
         public Monster(PlayState playState, Vector2f position)
-            : base(playState, position, 0, ImageRepresentation.FromRadius(playState.game.LoadTexture("monster_cloud.png"), Constants.MONSTER_RADIUS))
+            : base(playState, position, 0, ImageRepresentation.FromRadius(playState.Game.LoadTexture("monster_cloud.png"), Constants.MONSTER_RADIUS))
         {
             speed = Constants.MONSTER_SPEED;
 

@@ -307,7 +307,7 @@ namespace Swapswatch.Main.States.Play.Entities
             LoseCuttlefish();
 
             CuttlefishOnHead = new CuttlefishOnHead(playState, collidingCuttlefish.CuttlefishColorIndex);
-            ImageRepresentation.Texture = GetCorrectTexture(playState.game, CuttlefishOnHead.CuttlefishColorIndex);
+            ImageRepresentation.Texture = GetCorrectTexture(playState.Game, CuttlefishOnHead.CuttlefishColorIndex);
 
             SoundManager.Instance.PlaySound(SoundEvent.PickupCuddlefish);
         }

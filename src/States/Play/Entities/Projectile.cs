@@ -16,7 +16,7 @@ namespace Swapswatch.Main.States.Play.Entities
         protected Entity owner;
 
         public Projectile(PlayState playState, Vector2f position, Vector2f direction, float speed, Entity owner)
-            : base(playState, position, 0, ImageRepresentation.FromRadius(playState.game.LoadTexture("bullet.png"), Constants.PROJECTILE_RADIUS))
+            : base(playState, position, 0, ImageRepresentation.FromRadius(playState.Game.LoadTexture("bullet.png"), Constants.PROJECTILE_RADIUS))
         {
             // Normalised here so speed alone sets the distance per second.
             this.direction = direction.GetNormalized();
